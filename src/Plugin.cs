@@ -4,6 +4,7 @@ using HarmonyLib;
 using System;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace TexturePatcher
 {
@@ -12,6 +13,7 @@ namespace TexturePatcher
     {
         internal static ManualLogSource LoggerInstance;
         private static Harmony _harmony;
+        private static GameObject _canvas;
         internal static Plugin Instance { get; private set; }
 
         /// <summary>
@@ -38,7 +40,18 @@ namespace TexturePatcher
             {
                 LoggerInstance.LogError($"[TexturePatcher] Error inicializando VideoPatcher:\n{e}");
             }
+            SceneManager.sceneLoaded += OnSceneLoaded;
             LoggerInstance.LogInfo("[TexturePatcher] Inicialización completada.");
+        }
+
+        private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            Core.HandleSceneSwitch(scene, ref _canvas);
+        }
+
+        private void OnDestroy()
+        {
+            VideoPatcher.Shutdown();
         }
 
         /// <summary>
