@@ -52,7 +52,6 @@ namespace UnityEngine.SceneManagement
         };
 
         private static int _activeHandle = 1;
-        private static int _lastHandle = 1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -71,7 +70,7 @@ namespace UnityEngine.SceneManagement
                 root.DestroyNow();
             loaded.Remove(_activeHandle);
 
-            _activeHandle = ++_lastHandle;
+            _activeHandle++;
             loaded[_activeHandle] = sceneName;
             createObjects?.Invoke();
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
