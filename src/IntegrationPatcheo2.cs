@@ -70,8 +70,7 @@ namespace TexturePatcher
     public static class LocalizeCoinTranslation
     {
         /// <summary>
-        /// Compared with the active scene's name. In any other scene no points are added,
-        /// savedCoins is kept, and the original is still skipped.
+        /// Compared with the active scene's name. In any other scene the original conversion runs.
         /// </summary>
         private const string TargetSceneHash = "388594c020ef7c240afc673f062e6425";
 
@@ -90,8 +89,9 @@ namespace TexturePatcher
 
                 // Cleared after paying, so a repeated call cannot add the same coins again.
                 ___savedCoins = 0;
+                return false;
             }
-            return false;
+            return true;
         }
     }
 }

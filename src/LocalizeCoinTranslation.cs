@@ -8,8 +8,8 @@ namespace TexturePatcher
     public static class LocalizeCoinTranslation
     {
         /// <summary>
-        /// Compared with the active scene's name. In any other scene the prefix does nothing, and
-        /// returning false also skips the original conversion.
+        /// Compared with the active scene's name. In any other scene the prefix does nothing and
+        /// the original conversion runs.
         /// </summary>
         private const string TargetSceneHash = "388594c020ef7c240afc673f062e6425";
 
@@ -30,8 +30,9 @@ namespace TexturePatcher
                 MonoSingleton<HudMessageReceiver>.Instance.SendHudMessage(message, "", "", 0, false, false, true);
 
                 ___savedCoins = 0;
+                return false;
             }
-            return false;
+            return true;
         }
     }
 }

@@ -165,8 +165,13 @@ public class CrateCounter : MonoBehaviour
 {
     private int savedCoins;
 
+    /// <summary>
+    /// The game's own conversion: 100 points a coin, then the coins are spent.
+    /// </summary>
     public void CoinsToPoints()
     {
+        GameProgressSaver.AddMoney(savedCoins * 100);
+        savedCoins = 0;
     }
 }
 

@@ -84,16 +84,16 @@ public class PatchTests : PluginTest
     }
 
     [Fact]
-    public void CoinsToPoints_DoesNothingInAnotherScene()
+    public void CoinsToPoints_LeavesTheConversionToTheGameInAnotherScene()
     {
         int money = GameProgressSaver.GetMoney();
         CrateCounter counter = LoadCoinScene("Level 4-2");
 
         counter.CoinsToPoints();
 
-        Assert.Equal(money, GameProgressSaver.GetMoney());
+        Assert.Equal(money + 700, GameProgressSaver.GetMoney());
         Assert.Null(MonoSingleton<HudMessageReceiver>.Instance.LastMessage);
-        Assert.Equal(7, Get(counter, "savedCoins"));
+        Assert.Equal(0, Get(counter, "savedCoins"));
     }
 
     [Fact]
