@@ -138,7 +138,7 @@ namespace TexturePatcher
         /// </summary>
         [HarmonyPatch("RenderCheatsInfo")]
         [HarmonyPrefix]
-        public static bool RenderCheatsInfo_MyPatch(
+        public static bool RenderCheatsInfo_Prefix(
             CheatsManager __instance,
             Dictionary<string, List<ICheat>> ___allRegisteredCheats)
         {

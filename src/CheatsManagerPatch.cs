@@ -34,7 +34,7 @@ namespace TexturePatcher
         /// </summary>
         [HarmonyPatch("RenderCheatsInfo")]
         [HarmonyPrefix]
-        public static bool RenderCheatsInfo_MyPatch(CheatsManager __instance, Dictionary<string, List<ICheat>> ___allRegisteredCheats)
+        public static bool RenderCheatsInfo_Prefix(CheatsManager __instance, Dictionary<string, List<ICheat>> ___allRegisteredCheats)
         {
             StringBuilder stringBuilder = new StringBuilder();
             // With no SandboxNavmesh instance this falls back to false and the warning is left

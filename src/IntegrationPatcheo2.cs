@@ -11,7 +11,7 @@ namespace TexturePatcher
     public static class LocalizeFinalRankInfo
     {
         [HarmonyPrefix]
-        public static bool SetInfo_MyPatch(int restarts, bool damage, bool majorUsed, bool cheatsUsed, FinalRank __instance, ref bool ___noRestarts, ref bool ___majorAssists, ref bool ___noDamage)
+        public static bool SetInfo_Prefix(int restarts, bool damage, bool majorUsed, bool cheatsUsed, FinalRank __instance, ref bool ___noRestarts, ref bool ___majorAssists, ref bool ___noDamage)
         {
             System.Text.StringBuilder stringBuilder = new StringBuilder();
             // Starts at 1 and gains one point each for no damage, major assists and cheats. At 3
@@ -75,7 +75,7 @@ namespace TexturePatcher
         private const string TargetSceneHash = "388594c020ef7c240afc673f062e6425";
 
         [HarmonyPrefix]
-        public static bool CoinsToPoints_MyPatch(CrateCounter __instance, ref int ___savedCoins)
+        public static bool CoinsToPoints_Prefix(CrateCounter __instance, ref int ___savedCoins)
         {
             if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == TargetSceneHash)
             {

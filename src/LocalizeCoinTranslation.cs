@@ -14,7 +14,7 @@ namespace TexturePatcher
         private const string TargetSceneHash = "388594c020ef7c240afc673f062e6425";
 
         [HarmonyPrefix]
-        public static bool CoinsToPoints_MyPatch(CrateCounter __instance, ref int ___savedCoins)
+        public static bool CoinsToPoints_Prefix(CrateCounter __instance, ref int ___savedCoins)
         {
             Scene scene = SceneManager.GetActiveScene();
 

@@ -13,7 +13,7 @@ namespace TexturePatcher
         /// true, never cleared.
         /// </summary>
         [HarmonyPrefix]
-        public static bool SetInfo_MyPatch(
+        public static bool SetInfo_Prefix(
             int restarts,
             bool damage,
             bool majorUsed,

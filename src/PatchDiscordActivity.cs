@@ -149,7 +149,7 @@ namespace TexturePatcher
         }
 
         [HarmonyPrefix]
-        public static bool SendActivity_MyPatch(
+        public static bool SendActivity_Prefix(
             DiscordController __instance,
             Discord.Activity ___cachedActivity,
             RankIcon[] ___rankIcons,

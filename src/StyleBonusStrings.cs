@@ -211,7 +211,7 @@ namespace TexturePatcher
         /// not, goes through TranslateBonus.
         /// </summary>
         [HarmonyPrefix]
-        public static bool GetLocalizedName_MyPatch(string id, StyleHUD __instance, Dictionary<string, string> ___idNameDict, ref string __result)
+        public static bool GetLocalizedName_Prefix(string id, StyleHUD __instance, Dictionary<string, string> ___idNameDict, ref string __result)
         {
             // The indexer overwrites any cached entry, and hidden ids are cached as empty strings.
             var translatedName = StyleBonusStrings.TranslateBonus(id);

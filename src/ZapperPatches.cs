@@ -210,7 +210,7 @@ namespace TexturePatcher
         /// the empty string for hidden bonuses.
         /// </summary>
         [HarmonyPrefix]
-        public static bool GetLocalizedName_MyPatch(string id, StyleHUD __instance, Dictionary<string, string> ___idNameDict, ref string __result)
+        public static bool GetLocalizedName_Prefix(string id, StyleHUD __instance, Dictionary<string, string> ___idNameDict, ref string __result)
         {
             string translated = StyleBonusStrings.TranslateBonus(id);
             // The indexer assignment overwrites any existing entry instead of throwing on a
