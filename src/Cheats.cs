@@ -114,8 +114,8 @@ namespace TexturePatcher
         /// Shown in red at the top of the active-cheat list while the sandbox navmesh is marked
         /// dirty.
         /// </summary>
-        private const string Navmesh1 = "NAVMESH DESACTUALIZADO";
-        private const string Navmesh2 = "(Reconstruir la navegación en el menú de trucos)";
+        private const string NavmeshOutdated = "NAVMESH DESACTUALIZADO";
+        private const string NavmeshRebuildHint = "(Reconstruir la navegación en el menú de trucos)";
 
         [HarmonyPatch("RebuildMenu")]
         [HarmonyPostfix]
@@ -149,8 +149,8 @@ namespace TexturePatcher
             if (MonoSingleton<SandboxNavmesh>.Instance?.isDirty == true)
             {
                 sb.AppendLine(
-                    $"<color=red>{Navmesh1}\n" +
-                    $"<size=12>{Navmesh2}</size></color>\n");
+                    $"<color=red>{NavmeshOutdated}\n" +
+                    $"<size=12>{NavmeshRebuildHint}</size></color>\n");
             }
             if (__instance.GetCheatState("ultrakill.spawner-arm"))
             {

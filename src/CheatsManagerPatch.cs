@@ -12,8 +12,8 @@ namespace TexturePatcher
     [HarmonyPatch(typeof(CheatsManager))]
     public static class CheatsManagerPatch
     {
-        private const string Navmesh1 = "NAVMESH DESACTUALIZADO";
-        private const string Navmesh2 = "(Reconstruir la navegación en el menú de trucos)";
+        private const string NavmeshOutdated = "NAVMESH DESACTUALIZADO";
+        private const string NavmeshRebuildHint = "(Reconstruir la navegación en el menú de trucos)";
 
         [HarmonyPatch("RebuildMenu")]
         [HarmonyPostfix]
@@ -41,7 +41,7 @@ namespace TexturePatcher
             // out.
             bool dirtyNavmesh = MonoSingleton<SandboxNavmesh>.Instance?.isDirty ?? false;
             if (dirtyNavmesh)
-                stringBuilder.AppendLine($"<color=red>{Navmesh1}\n<size=12>{Navmesh2}</size></color>\n");
+                stringBuilder.AppendLine($"<color=red>{NavmeshOutdated}\n<size=12>{NavmeshRebuildHint}</size></color>\n");
 
             if (__instance.GetCheatState("ultrakill.spawner-arm"))
             {
