@@ -179,26 +179,26 @@ namespace TexturePatcher
             if (!scene.IsValid())
                 return false;
 
-            GameObject tableTop = FindRootObject(scene, "Exit Lobby Interior");
+            GameObject lobbyInterior = FindSceneObject(scene, "Exit Lobby Interior");
+            if (lobbyInterior == null)
+                return false;
+
+            Transform tableTop = lobbyInterior.transform.Find("Table top");
             if (tableTop == null)
                 return false;
 
-            Transform screen = tableTop.transform.Find("Table top");
-            if (screen == null)
-                return false;
-
-            Transform tv = screen.Find("TV");
+            Transform tv = tableTop.Find("TV");
             if (tv == null)
                 return false;
 
-            Transform screenChild = tv.Find("Screen");
-            if (screenChild == null)
+            Transform screen = tv.Find("Screen");
+            if (screen == null)
                 return false;
 
-            VideoPlayer player = screenChild.GetComponent<VideoPlayer>();
+            VideoPlayer player = screen.GetComponent<VideoPlayer>();
             // Falls back to children, including inactive ones.
             if (player == null)
-                player = screenChild.GetComponentInChildren<VideoPlayer>(true);
+                player = screen.GetComponentInChildren<VideoPlayer>(true);
             if (player == null)
                 return false;
 
@@ -293,7 +293,7 @@ namespace TexturePatcher
         /// Depth-first search in root order. It returns the first match at any depth, not only
         /// among roots.
         /// </summary>
-        private static GameObject FindRootObject(Scene scene, string name)
+        private static GameObject FindSceneObject(Scene scene, string name)
         {
             foreach (var root in scene.GetRootGameObjects())
             {
