@@ -15,7 +15,7 @@ namespace TexturePatcher
             if (canvasObj == null)
                 return;
 
-            GameObject crossHair = GetChild(
+            GameObject altHudFiller = GetChild(
                 GetChild(
                     GetChild(canvasObj, "Crosshair Filler"),
                     "AltHud"),
@@ -23,63 +23,63 @@ namespace TexturePatcher
 
             // The second variant uses children suffixed " (1)" and "RailcannonMeter (2)". Its
             // Speedometer has no suffix.
-            GameObject crossHair2 = GetChild(
+            GameObject altHud2Filler = GetChild(
                 GetChild(
                     GetChild(canvasObj, "Crosshair Filler"),
                     "AltHud (2)"),
                 "Filler");
 
-            if (crossHair != null)
+            if (altHudFiller != null)
             {
                 SetText(
-                    GetChild(GetChild(crossHair, "Health"), "Title"),
+                    GetChild(GetChild(altHudFiller, "Health"), "Title"),
                     "SALUD");
 
                 SetText(
-                    GetChild(GetChild(crossHair, "Stamina"), "Title"),
+                    GetChild(GetChild(altHudFiller, "Stamina"), "Title"),
                     "RESISTENCIA");
 
                 SetText(
-                    GetChild(GetChild(crossHair, "Weapon"), "Title"),
+                    GetChild(GetChild(altHudFiller, "Weapon"), "Title"),
                     "ARMA");
 
                 SetText(
-                    GetChild(GetChild(crossHair, "Arm"), "Title"),
+                    GetChild(GetChild(altHudFiller, "Arm"), "Title"),
                     "BRAZO");
 
                 SetText(
-                    GetChild(GetChild(crossHair, "RailcannonMeter (1)"), "Title"),
+                    GetChild(GetChild(altHudFiller, "RailcannonMeter (1)"), "Title"),
                     "RAILCANNON");
 
                 SetText(
-                    GetChild(GetChild(crossHair, "Speedometer"), "Title"),
+                    GetChild(GetChild(altHudFiller, "Speedometer"), "Title"),
                     "VELOCIDAD");
             }
 
-            if (crossHair2 != null)
+            if (altHud2Filler != null)
             {
                 SetText(
-                    GetChild(GetChild(crossHair2, "Health (1)"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "Health (1)"), "Title"),
                     "SALUD");
 
                 SetText(
-                    GetChild(GetChild(crossHair2, "Stamina (1)"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "Stamina (1)"), "Title"),
                     "RESISTENCIA");
 
                 SetText(
-                    GetChild(GetChild(crossHair2, "Weapon (1)"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "Weapon (1)"), "Title"),
                     "ARMA");
 
                 SetText(
-                    GetChild(GetChild(crossHair2, "Arm (1)"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "Arm (1)"), "Title"),
                     "BRAZO");
 
                 SetText(
-                    GetChild(GetChild(crossHair2, "RailcannonMeter (2)"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "RailcannonMeter (2)"), "Title"),
                     "RAILCANNON");
 
                 SetText(
-                    GetChild(GetChild(crossHair2, "Speedometer"), "Title"),
+                    GetChild(GetChild(altHud2Filler, "Speedometer"), "Title"),
                     "VELOCIDAD");
             }
             // Logged even when neither HUD variant was found.
