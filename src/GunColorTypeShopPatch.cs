@@ -19,10 +19,9 @@ namespace TexturePatcher
             // their text replaced.
             for (int i = 1; i < 5; i++)
             {
-                bool flag = GameProgressSaver.GetTotalSecretsFound() >= GunColorController.requiredSecrets[i];
-                if (!flag)
+                if (GameProgressSaver.GetTotalSecretsFound() < GunColorController.requiredSecrets[i])
                 {
-                    // Sobrescribimos el txto dinámico de la variante con el formato dinámico en español
+                    // Sobrescribimos el texto dinámico de la variante con el formato dinámico en español
                     ___templateTexts[i].text = "ORBES DE ALMA: " + GameProgressSaver.GetTotalSecretsFound().ToString() + " / " + GunColorController.requiredSecrets[i].ToString();
                 }
             }
