@@ -22,11 +22,11 @@ namespace TexturePatcher
             {
                 // Each coin is worth 100 points, so 7 coins add 700. The counter is then zeroed,
                 // so a repeated call adds nothing.
-                int num = ___savedCoins * 100;
-                GameProgressSaver.AddMoney(num);
-                string arg = StatsManager.DivideMoney(num);
+                int points = ___savedCoins * 100;
+                GameProgressSaver.AddMoney(points);
+                string pointsText = StatsManager.DivideMoney(points);
 
-                string message = $"<color=grey>TRANSACCIÓN COMPLETA:</color> {___savedCoins} MONEDAS <color=orange>=></color> {arg}<color=orange>P</color>";
+                string message = $"<color=grey>TRANSACCIÓN COMPLETA:</color> {___savedCoins} MONEDAS <color=orange>=></color> {pointsText}<color=orange>P</color>";
                 MonoSingleton<HudMessageReceiver>.Instance.SendHudMessage(message, "", "", 0, false, false, true);
 
                 ___savedCoins = 0;

@@ -54,8 +54,8 @@ namespace TexturePatcher
             {
                 // With no zapper attached, the aim is checked with a ray of up to 1000 units
                 // against enemies and environment.
-                int value = (int)LayerMaskDefaults.Get(LMD.EnemiesAndEnvironment);
-                if (Physics.Raycast(___cc.GetDefaultPos(), ___cc.transform.forward, out var hitInfo, 1000f, value))
+                int layerMask = LayerMaskDefaults.Get(LMD.EnemiesAndEnvironment);
+                if (Physics.Raycast(___cc.GetDefaultPos(), ___cc.transform.forward, out var hitInfo, 1000f, layerMask))
                 {
                     // Only a live enemy with an identifier counts as a target, and colliders on
                     // layers 8 and 24 never do.
@@ -63,8 +63,8 @@ namespace TexturePatcher
                     {
                         // Keeps a 5-unit margin: with a maxDistance of 30, "LISTO" shows only
                         // below 25.
-                        float num = __instance.zapper.maxDistance - 5f;
-                        ___statusText.text = hitInfo.distance < num ? "LISTO" : "FUERA DE RANGO";
+                        float readyDistance = __instance.zapper.maxDistance - 5f;
+                        ___statusText.text = hitInfo.distance < readyDistance ? "LISTO" : "FUERA DE RANGO";
                     }
                     else
                     {

@@ -13,8 +13,8 @@ namespace TexturePatcher
         [HarmonyPrefix]
         public static bool FixedUpdate_Prefix(ref TimeSince ___lastUpdate, bool ___classicVersion, TMPro.TextMeshProUGUI ___textMesh, int ___type)
         {
-            float num = 0f;
-            string text = "";
+            float speed = 0f;
+            string unit = "";
             
             // Si la versión clásica está activa, se mantiene el comportamiento original
             if (___classicVersion)
@@ -30,25 +30,25 @@ namespace TexturePatcher
                     // Type 0 also skips the original, so nothing is written.
                     return false;
                 case 1:
-                    num = MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true).magnitude;
-                    text = "u";
+                    speed = MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true).magnitude;
+                    unit = "u";
                     break;
                 case 2:
-                    num = Vector3.ProjectOnPlane(MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true), Vector3.up).magnitude;
-                    text = "hu";
+                    speed = Vector3.ProjectOnPlane(MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true), Vector3.up).magnitude;
+                    unit = "hu";
                     break;
                 case 3:
-                    num = Mathf.Abs(MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true).y);
-                    text = "vu";
+                    speed = Mathf.Abs(MonoSingleton<PlayerTracker>.Instance.GetPlayerVelocity(true).y);
+                    unit = "vu";
                     break;
             }
             
             // Actualizar el texto en español una vez cada cierto intervalo de tiempo
-            if ((float)___lastUpdate > 0.064f)
+            if (___lastUpdate > 0.064f)
             {
                 // For example, 12.345 with type 2 shows "VELOCIDAD: 12.35 hu/s", and an unmatched
                 // type shows "VELOCIDAD: 0.00 /s".
-                ___textMesh.text = string.Format("VELOCIDAD: {0:0.00} {1}/s", num, text);
+                ___textMesh.text = string.Format("VELOCIDAD: {0:0.00} {1}/s", speed, unit);
                 // Only a write resets the timer, which limits how often the text is rewritten.
                 ___lastUpdate = 0f;
             }

@@ -234,9 +234,9 @@ namespace TexturePatcher
         {
             try
             {
-                int num = UnityEngine.Mathf.Clamp(__instance.rankIndex, 0, 7);
-                int num2 = UnityEngine.Mathf.Clamp(__instance.rankIndex + 1, 0, 7);
-                if (num == num2) return;
+                int currentRank = UnityEngine.Mathf.Clamp(__instance.rankIndex, 0, 7);
+                int nextRank = UnityEngine.Mathf.Clamp(__instance.rankIndex + 1, 0, 7);
+                if (currentRank == nextRank) return;
             }
             catch (Exception ex)
             {
@@ -257,9 +257,9 @@ namespace TexturePatcher
         {
             try
             {
-                int num = UnityEngine.Mathf.Clamp(__instance.rankIndex, 0, 7);
-                int num2 = UnityEngine.Mathf.Clamp(__instance.rankIndex - 1, 0, 7);
-                if (num == num2) return;
+                int currentRank = UnityEngine.Mathf.Clamp(__instance.rankIndex, 0, 7);
+                int previousRank = UnityEngine.Mathf.Clamp(__instance.rankIndex - 1, 0, 7);
+                if (currentRank == previousRank) return;
             }
             catch (Exception ex)
             {
